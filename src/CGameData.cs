@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class CGameData : MonoBehaviour 
+{
+
+	public int _scorePlayer1;
+	public int _scorePlayer2;
+	public int _scorePlayer3;
+	public int _scorePlayer4;
+
+	public static CGameData inst;
+
+	// Use this for initialization
+	void Awake () 
+	{
+		DontDestroyOnLoad (transform.gameObject);
+	
+	}
+
+	void Start()
+	{
+		
+		// Only the first instance becomes inst. Later ones remove only this component, and their
+		// GameObject still persists.
+		if (inst == null) {
+						inst = this;
+				} else {
+						Destroy(this);
+				}
+	}
+	// Update is called once per frame
+	void Update () 
+	{
+	
+	}
+}
