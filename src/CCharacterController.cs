@@ -416,10 +416,12 @@ public class CCharacterController : MonoBehaviour {
 				// Held pieces are lost on death, not dropped.
 				spellList.Clear();
 
-				// Respawn comes after DEAD_TIME. Without a game manager the fighter stays dead.
+				// Respawn comes after DEAD_TIME and ends this fighter's demon form only, so another
+				// fighter's demon keeps blocking pickups. Without a game manager the fighter stays dead.
 				if (_timeState >= CGameConstant.DEAD_TIME)
 				{
-                    this.setDaemonOff();
+                    if (_isDaemonMode)
+                        this.setDaemonOff();
 					
 					if (CGameManager.instance != null)
 					{
