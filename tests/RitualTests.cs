@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 public class RitualTests {
-	static string material(CCharacterController fighter) {
-		return fighter.transform.Find("witch_mesh/meshes/Witch_body_1").GetComponent<SkinnedMeshRenderer>().material.name;
+	static SkinnedMeshRenderer body(CCharacterController fighter) {
+		return fighter.transform.Find("witch_mesh/meshes/Witch_body_1").GetComponent<SkinnedMeshRenderer>();
 	}
 
 	[Fact]
@@ -18,7 +18,8 @@ public class RitualTests {
 		Assert.InRange(fighter.transform.localScale.x, 1.4f, 1.6f);
 		Game.Run(14);
 		Assert.Equal(2, fighter.transform.localScale.x);
-		Assert.Equal("demon", material(fighter));
+		Assert.Equal("demon", body(fighter).material.name);
+		Assert.Equal(100, body(fighter).GetBlendShapeWeight(0));
 		Assert.True(fighter.transform.Find("witch_mesh/meshes/HeadGear_005").gameObject.activeSelf);
 		Assert.False(fighter.transform.Find("witch_mesh/meshes/HeadGear_001").gameObject.activeSelf);
 		Assert.Empty(Game.Items());
@@ -40,7 +41,8 @@ public class RitualTests {
 		Assert.Empty(Game.Items());
 		Game.Run(Game.Second);
 		Assert.Equal(1, fighter.transform.localScale.x);
-		Assert.Equal("red", material(fighter));
+		Assert.Equal("red", body(fighter).material.name);
+		Assert.Equal(0, body(fighter).GetBlendShapeWeight(0));
 		Game.Run(Game.Second + 5);
 		Assert.NotEmpty(Game.Items());
 	}

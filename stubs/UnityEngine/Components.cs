@@ -72,9 +72,8 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public Color startColor = new Color(1, 1, 1);
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class AudioClip : Object {
