@@ -43,6 +43,10 @@ public class FighterTests {
 	public void AttackKnocksTheOtherAwayDropsItsOldestPieceAndStunsIt() {
 		Landed();
 		CCharacterController hitter = Game.Fighter(1), victim = Game.Fighter(2);
+		Game.Until(() => Game.Items().Length > 0);
+		GameObject[] wave = Game.Items();
+		Game.Take(victim, 1);
+		GameObject oldest = wave.Single(i => !i.activeSelf);
 		Game.Take(victim, 2);
 		Game.Place(hitter, 1);
 		Game.Place(victim, 2.8f);
@@ -56,7 +60,9 @@ public class FighterTests {
 		Assert.Equal(x + 12 * 0.02f, victim.transform.position.x, 3);
 		Assert.Equal(1, hitter.transform.position.x, 3);
 		Assert.Equal(1, victim.getCountItems());
-		Assert.Single(Game.Items(), i => i.GetComponent<ItemPiece>().mState == 0 && i.transform.position.x == 2.8f);
+		Assert.True(oldest.activeSelf);
+		Assert.Equal(0, oldest.GetComponent<ItemPiece>().mState);
+		Assert.Equal(2.8f, oldest.transform.position.x);
 
 		Game.Hold(20, "Horizontal2", -1);
 		Assert.True(victim.transform.position.x > x + 0.2f * 20);
