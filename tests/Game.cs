@@ -42,13 +42,17 @@ static class Game {
 
 	public static GameObject[] Items() { return GameObject.FindGameObjectsWithTag("Item"); }
 
+	public static GameObject ActiveItem() {
+		return Items().FirstOrDefault(i => i.GetComponent<ItemPiece>().mState == 1);
+	}
+
 	public static void Place(CCharacterController fighter, float x) { fighter.transform.position = new Vector3(x, 1, 0); }
 
 	// The fighter steps onto active pieces, wave after wave, until it holds the count; between
 	// them it waits off the item points.
 	public static void Take(CCharacterController fighter, int count) {
 		Until(() => {
-			GameObject item = Items().FirstOrDefault(i => i.GetComponent<ItemPiece>().mState == 1);
+			GameObject item = ActiveItem();
 			fighter.transform.position = item != null ? item.transform.position : new Vector3(-1.8f, 1, 0);
 			return fighter.getCountItems() >= count;
 		});

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,8 +35,8 @@ public class PickupTests {
 		Game.Round();
 		CCharacterController fighter = Game.Fighter(1);
 		Game.Take(fighter, 3);
-		Game.Until(() => Game.Items().Any(i => i.GetComponent<ItemPiece>().mState == 1));
-		GameObject item = Game.Items().First(i => i.GetComponent<ItemPiece>().mState == 1);
+		Game.Until(() => Game.ActiveItem() != null);
+		GameObject item = Game.ActiveItem();
 		fighter.transform.position = item.transform.position;
 		Game.Run(1);
 		Assert.False(item.activeSelf);
@@ -48,7 +47,7 @@ public class PickupTests {
 	[Fact]
 	public void ADemonTakesNoPiece() {
 		Game.Round();
-		Game.Until(() => Game.Items().Any(i => i.GetComponent<ItemPiece>().mState == 1));
+		Game.Until(() => Game.ActiveItem() != null);
 		CCharacterController demon = Game.Fighter(1);
 		demon.makeRitual();
 		demon.transform.position = Game.Items()[0].transform.position;
