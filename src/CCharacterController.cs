@@ -257,7 +257,10 @@ public class CCharacterController : MonoBehaviour {
 				move();
 				
 				if (isDead)
+				{
 					setState(STATE_DIE);
+					return;
+				}
 
 				this.checkAttack();
 
@@ -294,7 +297,10 @@ public class CCharacterController : MonoBehaviour {
 				move();
 				
 				if (isDead)
+				{
                     setState(STATE_DIE);
+                    return;
+				}
 				
 				if (!controller.isGrounded)
 				{
@@ -327,7 +333,10 @@ public class CCharacterController : MonoBehaviour {
 				move();
 				
 				if (isDead)
+				{
                     setState(STATE_DIE);
+                    return;
+				}
 				
 				// The jump ends once gravity in FixedUpdate turns vertical speed negative.
 				if (moveDirection.y < 0)
@@ -346,7 +355,10 @@ public class CCharacterController : MonoBehaviour {
 				move ();
 				
 				if (isDead)
+				{
                     setState(STATE_DIE);
+                    return;
+				}
 
 				if (controller.isGrounded)
 				{

@@ -118,6 +118,12 @@ public class FighterTests {
 		float[] spawns = { -6, -2, 2, 6 };
 		Assert.Contains(fighter.transform.position.x, spawns);
 		Assert.True(fighter.transform.position.y > 1);
+
+		// A trap under a standing fighter kills it even with Jump pressed in that frame.
+		GameObject.Find("Trap").transform.position = new Vector3(0, -1.9f, 0);
+		Game.Run(1, "Jump1");
+		Game.Run(2);
+		Assert.Equal(1, Game.Fighter(1).transform.position.y, 3);
 	}
 
 	[Theory]
