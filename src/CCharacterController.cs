@@ -688,6 +688,10 @@ public class CCharacterController : MonoBehaviour {
 
     public void getHitByPlayer(CCharacterController player)
     {
+        // A fighter in the ritual has given up its pieces already, so a hit cannot stop it.
+        if (mState == STATE_RITUAL)
+            return;
+
         _isHittedFirstTime = true;
         _lastPlayerHit = player;
         setState(STATE_HITTED);

@@ -12,7 +12,8 @@ public class RitualTests {
 		CCharacterController fighter = Game.Fighter(1);
 		Game.Take(fighter, 3);
 		Game.Place(fighter, 0);
-		Game.Run(1);
+		Game.Place(Game.Fighter(2), -1);
+		Game.Run(1, "Fire2");
 		Assert.Equal("bg_fighting_daemon", FxManager.instance.bgSource.clip.name);
 		Game.Run(12);
 		Assert.InRange(fighter.transform.localScale.x, 1.4f, 1.6f);
