@@ -12,10 +12,10 @@ public class CPlayerAttackHitbox : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This fires on every physics step while the colliders overlap, so a hit is applied
-	/// repeatedly. The attacker's own player is excluded by number.
+	/// This fires once when a player comes inside the hitbox, which is shown anew for each attack,
+	/// so an attack hits each player once. The attacker's own player is excluded by number.
 	/// </summary>
-	void OnTriggerStay(Collider aObject)
+	void OnTriggerEnter(Collider aObject)
 	{
 		if (aObject.transform != null)
 		{

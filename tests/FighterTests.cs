@@ -49,7 +49,7 @@ public class FighterTests {
 		GameObject oldest = wave.Single(i => !i.activeSelf);
 		Game.Take(victim, 2);
 		Game.Place(hitter, 1);
-		Game.Place(victim, 2.8f);
+		Game.Place(victim, 2);
 		GameObject hitbox = hitter.transform.Find("AttackHitbox").gameObject;
 
 		Game.Run(1, "Fire1");
@@ -62,7 +62,7 @@ public class FighterTests {
 		Assert.Equal(1, victim.getCountItems());
 		Assert.True(oldest.activeSelf);
 		Assert.Equal(0, oldest.GetComponent<ItemPiece>().mState);
-		Assert.Equal(2.8f, oldest.transform.position.x);
+		Assert.Equal(2, oldest.transform.position.x);
 
 		Game.Hold(20, "Horizontal2", -1);
 		Assert.True(victim.transform.position.x > x + 0.2f * 20);
