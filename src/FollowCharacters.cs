@@ -1,5 +1,5 @@
 using UnityEngine;
-using System; // For Math class only
+using System; // For Math and Array only
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -48,10 +48,10 @@ public class FollowCharacters : MonoBehaviour {
 
 		frameNumber ++;
 
-		// Seeds the box with the first player even when that player is dead, so a dead first
-		// player still widens the box.
-		boundingBoxTopLeftPoint = players [0].transform.position;
-		boundingBoxBottomRightPoint = players [0].transform.position;
+		// Seeds the box with the first living player, or the first player when all are dead.
+		GameObject first = Array.Find (players, p => !p.GetComponent<CCharacterController>().isDead) ?? players [0];
+		boundingBoxTopLeftPoint = first.transform.position;
+		boundingBoxBottomRightPoint = first.transform.position;
 		// Pickups are searched every step, so new or destroyed items are picked up at once.
 		items = GameObject.FindGameObjectsWithTag ("Item");
 

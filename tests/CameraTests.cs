@@ -15,5 +15,11 @@ public class CameraTests {
 		Assert.InRange(close.x, 2.5f, 5.75f);
 		Vector3 spread = cameraAfterPlacing(-9, -3, 3, 9);
 		Assert.True(spread.z < close.z - 1);
+
+		// Fighter 1 falls into the trap; while it is dead the camera frames the other three.
+		cameraAfterPlacing(12, 5.5f, 6, 6.5f);
+		Game.Until(() => Game.Fighter(1).isDead);
+		Game.Run(80);
+		Assert.True(Camera.main.transform.position.y > 0.5f);
 	}
 }
