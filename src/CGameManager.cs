@@ -48,11 +48,12 @@ public class CGameManager : MonoBehaviour {
 	public Image slot43;
 	// Use this for initialization
 	private void Awake() {
-		// The first instance is kept; any later one destroys its own GameObject.
+		// The first instance is kept; any later one destroys its own GameObject and sets up nothing.
 		if( instance == null ) {
 			instance = this;
 		} else if( instance != this ) {
 			Destroy( gameObject );
+			return;
 		}
 		FxManager.instance.soundBgNormalFight();
 		_gameTimer = 0;
