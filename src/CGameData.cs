@@ -20,12 +20,12 @@ public class CGameData : MonoBehaviour
 	void Start()
 	{
 		
-		// Only the first instance becomes inst. Later ones remove only this component, and their
-		// GameObject still persists.
+		// Only the first instance becomes inst. Later ones remove their GameObject, which Awake
+		// marked to persist.
 		if (inst == null) {
 						inst = this;
 				} else {
-						Destroy(this);
+						Destroy(gameObject);
 				}
 	}
 	// Update is called once per frame
