@@ -150,7 +150,7 @@ public static class Scenes {
 		CScoreLevelManager score = make("ScoreLevelManager", Vector3.zero).AddComponent<CScoreLevelManager>();
 		for (int p = 1; p <= 4; p++) {
 			GameObject card = make("ScoreCard" + p, new Vector3(p * 3 - 7.5f, 0, 0));
-			card.AddComponent<CSocreCard>();
+			card.AddComponent<CScoreCard>();
 			set(score, "_player" + p, card);
 			set(score, "p" + p + "Img", make("p" + p + "Img", new Vector3(0, 1, 0), card.transform).AddComponent<Image>());
 			set(score, "p" + p + "Txt", text("p" + p + "Txt", new Vector3(p * 3 - 7.5f, -1, 0), "0"));

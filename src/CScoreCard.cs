@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Holds no state or behaviour of its own.
 /// </summary>
-public class CSocreCard : MonoBehaviour {
+public class CScoreCard : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
